@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class HeadCollisionScript : MonoBehaviour
+{
+    public GameObject car;
+
+    /// <summary>
+    /// Any collision on the head releases the driver. Repeated hits repeat the release.
+    /// </summary>
+    void OnCollisionEnter2D(Collision2D collision)
+    {
+        CarScript Car = car.GetComponent<CarScript>();
+        Car.ReleaseCharacter();
+    }
+}
