@@ -36,7 +36,7 @@ public class FreeGiftScript : MonoBehaviour {
 	{
 		if (AdManager.IsAvailable("free-gift")) {
 			AdManager.Show("free-gift", (state) => {
-				if (state == AdManager.State.SUCCESS) {
+				if (state == AdManager.State.Completed) {
 					doubleReward();
 				}
 			});

@@ -186,7 +186,7 @@ public class LevelManager : MonoBehaviour {
 			title = "WASTED";
 			reason = "death";
 		} else if (carScript.outOfFuel) {
-			title = "OUF OF FUEL";
+			title = "OUT OF FUEL";
 			reason = "fuel";
 		} else {
 			title = "YOU GAVE UP";

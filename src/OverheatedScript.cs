@@ -39,7 +39,7 @@ public class OverheatedScript : MonoBehaviour {
         ServerManager.LogEvent("overheated.cooldown", "tag", "ad");
         Analytics.CustomEvent("overheated.cooldown.ad");
         AdManager.Show("cool-down", (state) => {
-            if (state == AdManager.State.SUCCESS) {
+            if (state == AdManager.State.Completed) {
                 CoolDown();
             }
         });

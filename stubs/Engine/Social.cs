@@ -1,0 +1,74 @@
+// Stand-in for the engine's social platform API and analytics: a local user that authenticates; scores,
+// progress, leaderboard requests and analytics events are recorded, not shown or sent.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine
+{
+    public static class Social
+    {
+        public static ISocialPlatform Active { get; set; } = new Local();
+        public static ILocalUser localUser { get { return Active.localUser; } }
+        public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
+        public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
+    }
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+    public enum TimeScope { Today, Week, AllTime }
+
+    public interface ILocalUser
+    {
+        bool authenticated { get; }
+        bool underage { get; }
+        void Authenticate(Action<bool> callback);
+    }
+
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
+        void ReportScore(long score, string board, Action<bool> callback);
+        void ReportProgress(string achievementID, double progress, Action<bool> callback);
+        void ShowLeaderboardUI();
+    }
+
+    public class LocalUser : ILocalUser
+    {
+        public bool authenticated { get; private set; }
+        public bool underage { get; set; }
+        public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
+    }
+
+    public class Local : ISocialPlatform
+    {
+        public readonly List<(string board, long score)> scores = new List<(string, long)>();
+        public readonly List<(string achievement, double progress)> progress = new List<(string, double)>();
+        public int leaderboardsShown;
+        public ILocalUser localUser { get; } = new LocalUser();
+        public virtual void ReportScore(long score, string board, Action<bool> callback) { scores.Add((board, score)); callback?.Invoke(true); }
+        public virtual void ReportProgress(string achievementID, double progress, Action<bool> callback) { this.progress.Add((achievementID, progress)); callback?.Invoke(true); }
+        public virtual void ShowLeaderboardUI() { leaderboardsShown++; }
+    }
+}
+
+namespace UnityEngine.SocialPlatforms.GameCenter
+{
+    public class GameCenterPlatform : Local
+    {
+        public static string shownLeaderboard;
+        public static void ShowDefaultAchievementCompletionBanner(bool value) { }
+        public static void ShowLeaderboardUI(string leaderboardID, TimeScope timeScope) { shownLeaderboard = leaderboardID; }
+    }
+}
+
+namespace UnityEngine.Analytics
+{
+    public static class Analytics
+    {
+        public static readonly List<string> events = new List<string>();
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData = null) { events.Add(customEventName); }
+    }
+}

@@ -1,0 +1,33 @@
+// Stands in for the Heyzap ads SDK's entry point (HeyzapAds).
+using System;
+
+namespace Heyzap
+{
+    public class HeyzapAds
+    {
+        static Action<string, string> networkCallbackListener;
+
+        /// <summary>Set once the mediation test suite has been asked for.</summary>
+        public static bool mediationTestSuiteShown;
+
+        public static void Start(string publisherId, int options)
+        {
+        }
+
+        public static void SetNetworkCallbackListener(Action<string, string> listener)
+        {
+            networkCallbackListener = listener;
+        }
+
+        public static void ShowMediationTestSuite()
+        {
+            mediationTestSuiteShown = true;
+        }
+
+        /// <summary>Reports a callback from the network that served the ad (this stand-in).</summary>
+        internal static void NetworkCallback(string callback)
+        {
+            if (networkCallbackListener != null) networkCallbackListener("heyzap", callback);
+        }
+    }
+}
