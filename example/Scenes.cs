@@ -292,7 +292,9 @@ public static class Scenes
         modal.titleText = Label("Title", popUp.transform);
         modal.messageText = Label("Message", popUp.transform);
         modal.yesButton = Click("Yes", popUp.transform, null);
-        modal.yesButton.gameObject.AddComponent<KeyboardButtonScript>().keys = new[] { KeyCode.Return };
+        var yesKey = modal.yesButton.gameObject.AddComponent<KeyboardButtonScript>();
+        yesKey.keys = new[] { KeyCode.Return };
+        yesKey.consumeAllKeys = false;
         modal.noButton = Click("No", popUp.transform, null);
         modal.noButton.gameObject.AddComponent<KeyboardButtonScript>().keys = new[] { KeyCode.Escape };
     }

@@ -88,7 +88,14 @@ namespace UnityEngine
         public static void OpenURL(string url) { openedURLs.Add(url); }
         public static void Quit() { quitRequested = true; }
 
-        internal static void Reset() { openedURLs.Clear(); quitRequested = false; }
+        internal static void Reset()
+        {
+            openedURLs.Clear();
+            quitRequested = false;
+            platform = RuntimePlatform.LinuxPlayer;
+            installerName = null;
+            SystemInfo.deviceType = DeviceType.Desktop;
+        }
     }
 
     public static class SystemInfo
