@@ -55,6 +55,7 @@ namespace UnityEngine
             frameCount = 0; fixedTime = 0;
             Time.Reset(); Input.Reset(); PlayerPrefs.Reload(); Resources.Clear(); Application.Reset();
             Social.Active = new SocialPlatforms.Local();
+            Heyzap.HeyzapAds.Reset();
             Physics2D.gravity = new Vector2(0, -9.81f);
             AudioListener.pause = false;
             QualitySettings.SetQualityLevel(QualitySettings.names.Length - 1);

@@ -24,6 +24,12 @@ namespace Heyzap
             return fetched.Contains(tag);
         }
 
+        internal static void Reset()
+        {
+            fetched.Clear();
+            displayListener = null;
+        }
+
         public static void SetDisplayListener(Action<string, string> listener)
         {
             displayListener = listener;

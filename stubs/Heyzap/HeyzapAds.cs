@@ -14,6 +14,15 @@ namespace Heyzap
         {
         }
 
+        /// <summary>Forgets the fetched ads and the listeners, as a quit does.</summary>
+        internal static void Reset()
+        {
+            networkCallbackListener = null;
+            HZVideoAd.Reset();
+            HZIncentivizedAd.Reset();
+            HZInterstitialAd.Reset();
+        }
+
         public static void SetNetworkCallbackListener(Action<string, string> listener)
         {
             networkCallbackListener = listener;
