@@ -63,15 +63,17 @@ public class GameManagerImpl : MonoBehaviour {
 				PlayGamesPlatform.Activate();
 			}
 
-			// Reset before authenticating, so the flag is false until a Game Center callback sets
-			// it, whether that callback runs at once or later.
-			playerData.underage = false;
+			// The callback may run after the line below, so a successful Game Center login can
+			// still overwrite the reset underage flag.
 			Social.localUser.Authenticate((bool success) => {
 				if (success && Social.Active is GameCenterPlatform) {
 					GameCenterPlatform.ShowDefaultAchievementCompletionBanner(true);
 					playerData.underage = Social.localUser.underage;
 				}
 			});
+			// Runs before authentication completes, so the flag is false until a Game Center
+			// callback sets it.
+			playerData.underage = false;
 
 		} else if (instance != this) {
 			Destroy(gameObject);

@@ -22,6 +22,7 @@ namespace UnityEngine
         static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> loads = new List<(string, LoadSceneMode, AsyncOperation)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static readonly List<string> loadedScenes = new List<string>();
+        static readonly List<Action> later = new List<Action>();
         static List<GameObject> building;
         static float fixedTime;
 
@@ -50,7 +51,7 @@ namespace UnityEngine
         {
             PlayerPrefs.Save();
             foreach (var g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);
-            objects.Clear(); routines.Clear(); destroys.Clear(); loads.Clear(); loadedScenes.Clear(); exceptions.Clear();
+            objects.Clear(); later.Clear(); routines.Clear(); destroys.Clear(); loads.Clear(); loadedScenes.Clear(); exceptions.Clear();
             ActiveScene = "";
             frameCount = 0; fixedTime = 0;
             Time.Reset(); Input.Reset(); PlayerPrefs.Reload(); Resources.Clear(); Application.Reset();
@@ -66,6 +67,7 @@ namespace UnityEngine
         {
             frameCount++;
             Time.Advance(dt);
+            foreach (var action in later.ToArray()) { later.Remove(action); action(); }
             RunStarts();
             fixedTime += Time.deltaTime;
             float delta = Time.deltaTime;
@@ -84,6 +86,9 @@ namespace UnityEngine
         {
             for (float t = 0; t < seconds; t += dt) Step(dt);
         }
+
+        /// <summary>Runs an answer that a platform service gives asynchronously, at the start of the next frame.</summary>
+        internal static void Later(Action action) { later.Add(action); }
 
         internal static void Register(GameObject g) { objects.Add(g); building?.Add(g); }
         internal static bool Live(GameObject g) { return building == null || !building.Contains(g.transform.root.gameObject) ? !g.isAsset : false; }

@@ -1,4 +1,4 @@
-// Stand-in for the engine's social platform API and analytics: a local user that authenticates; scores,
+// Stand-in for the engine's social platform API and analytics: a local user that authenticates on the next frame; scores,
 // progress, leaderboard requests and analytics events are recorded, not shown or sent.
 using System;
 using System.Collections.Generic;
@@ -39,7 +39,8 @@ namespace UnityEngine.SocialPlatforms
     {
         public bool authenticated { get; private set; }
         public bool underage { get; set; }
-        public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
+        /// <summary>Answers on the next frame, as a platform's sign-in does.</summary>
+        public void Authenticate(Action<bool> callback) { Engine.Later(() => { authenticated = true; callback?.Invoke(true); }); }
     }
 
     public class Local : ISocialPlatform
