@@ -509,8 +509,8 @@ public class GameManagerImpl : MonoBehaviour {
 				// The binder rejects any type outside the PlayerData graph, so unexpected types
 				// throw SerializationException.
 				binaryFormatter.Binder = new PlayerDataBinder();
-				playerData = (PlayerData) binaryFormatter.Deserialize(file);
-				playerData.FixLegacyData();
+				playerData = binaryFormatter.Deserialize(file) as PlayerData;
+				if (playerData != null) playerData.FixLegacyData();
 			} catch (SerializationException) {
 			}
 			file.Close();
@@ -601,7 +601,7 @@ public class PlayerData {
 	internal void FixLegacyData() {
 		// Grants the renamed vehicle and copies available levels from the legacy key; the old
 		// entries stay.
-		if (unlockedVehicles.Contains("oldjohny")) { // was spelled with a 'y'
+		if (unlockedVehicles.Contains("oldjohny") && !unlockedVehicles.Contains("oldjohnny")) { // was spelled with a 'y'
 			unlockedVehicles.Add("oldjohnny");
 			int[] levels = availableUpgradeLevels.ContainsKey("oldjohnny") ? availableUpgradeLevels["oldjohnny"] : new int[] { 1, 1, 1, 1 };
 			int[] legacyLevels = availableUpgradeLevels.ContainsKey("oldjohny") ? availableUpgradeLevels["oldjohny"] : new int[] { 1, 1, 1, 1 };

@@ -105,6 +105,8 @@ public class ServerManager : MonoBehaviour {
 			GameManagerImpl.PlayerData.playerId = JsonUtility.FromJson<Player>(text).playerId;
 			GameManagerImpl.instance.Save();
 		});
+		// A new run holds the defaults until the server answers, not an earlier run's answer.
+		_remoteConfiguration = null;
 		Request("/configuration", null, text => _remoteConfiguration = JsonUtility.FromJson<RemoteConfiguration>(text));
 		FB.Init();
 	}

@@ -49,7 +49,8 @@ namespace UnityEngine
         public static void Reset()
         {
             PlayerPrefs.Save();
-            foreach (var g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);
+            // Until none is left: a script's OnDisable may make an object (a manager) while the others go.
+            while (objects.Any(g => g.transform.parent == null)) foreach (var g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);
             objects.Clear(); routines.Clear(); destroys.Clear(); loads.Clear(); loadedScenes.Clear(); exceptions.Clear();
             ActiveScene = "";
             frameCount = 0; fixedTime = 0;
