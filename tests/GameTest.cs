@@ -20,6 +20,8 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Engine.Reset();
+        Application.platform = RuntimePlatform.LinuxPlayer;
+        Application.installerName = null;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "hill-game-tests", Guid.NewGuid().ToString());
         Scenes.Register(server.url);
     }

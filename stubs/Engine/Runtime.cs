@@ -88,14 +88,7 @@ namespace UnityEngine
         public static void OpenURL(string url) { openedURLs.Add(url); }
         public static void Quit() { quitRequested = true; }
 
-        internal static void Reset()
-        {
-            openedURLs.Clear();
-            quitRequested = false;
-            platform = RuntimePlatform.LinuxPlayer;
-            installerName = null;
-            SystemInfo.deviceType = DeviceType.Desktop;
-        }
+        internal static void Reset() { openedURLs.Clear(); quitRequested = false; }
     }
 
     public static class SystemInfo
