@@ -24,6 +24,8 @@ public class RideTest : GameTest
     [Fact]
     public void ARideEndsOutOfFuelThenWasted()
     {
+        Application.platform = RuntimePlatform.Android;
+        Application.installerName = "com.android.vending";
         var ui = Start();
         Scenes.Pointer(ui.transform.Find("Gas"), ExecuteEvents.pointerDownHandler);
         Engine.Run(1);
@@ -45,6 +47,7 @@ public class RideTest : GameTest
         var ride = server.rides.Last(r => r.guid == GameManager.playerUuid.ToString());
         Assert.Equal(("easyone", "rusty", "fuel", 91, coins), (ride.world, ride.vehicle, ride.reason, ride.meters, ride.coins));
         Assert.Equal(1, GameManagerImpl.instance.GetTemperature("rusty")[0]);
+        Assert.Contains(("easyone", 91L), GooglePlayGames.PlayGamesPlatform.Instance.scores);
 
         Tap(ui.gameOverPanel.transform, "Menu");
         Engine.Run(2);

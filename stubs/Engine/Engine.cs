@@ -331,7 +331,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1 : 0; } }
-        public bool allowSceneActivation = true;
     }
 }
 
@@ -343,7 +342,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public bool isLoaded { get { return Engine.loadedScenes.Contains(name); } }
-        public bool IsValid() { return name != null; }
     }
 
     public static class SceneManager

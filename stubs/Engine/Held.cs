@@ -8,14 +8,8 @@ namespace UnityEngine
     #region Physics
     public static class Physics2D
     {
-        static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
         public static Vector2 gravity = new Vector2(0, -9.81f);
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            var key = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
-            if (ignore) ignored.Add(key); else ignored.Remove(key);
-        }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2))); }
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { }
     }
 
     public class PhysicsMaterial2D : Object
@@ -26,7 +20,7 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity, angularDrag = 0.05f, mass = 1;
+        public float angularVelocity, angularDrag = 0.05f;
         public bool isKinematic;
         bool sleeping;
         public void AddForce(Vector2 force) { }
@@ -59,7 +53,7 @@ namespace UnityEngine
 
     [Serializable]
     public struct JointMotor2D { public float motorSpeed, maxMotorTorque; }
-    public class Joint2D : Behaviour { public Rigidbody2D connectedBody; }
+    public class Joint2D : Behaviour { }
     public class HingeJoint2D : Joint2D { public JointMotor2D motor; public bool useMotor; }
     public class SpringJoint2D : Joint2D { public float frequency, distance, dampingRatio; }
     #endregion
@@ -69,32 +63,28 @@ namespace UnityEngine
     public class Texture : Object { public int width, height; }
     public class Texture2D : Texture
     {
-        byte[] data;
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public bool LoadImage(byte[] data) { this.data = data; return data != null && data.Length > 0; }
     }
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100;
         public Bounds bounds { get { return new Bounds(Vector3.zero, rect.size / pixelsPerUnit); } }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture ? texture.name : "" };
+            return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture ? texture.name : "" };
         }
     }
 
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
-        public Vector3[] normals = new Vector3[0];
         public int[] triangles = new int[0];
         public Vector2[] uv = new Vector2[0];
-        public void RecalculateNormals() { normals = new Vector3[vertices.Length]; }
+        public void RecalculateNormals() { }
     }
-    public class MeshFilter : Component { public Mesh mesh, sharedMesh; }
+    public class MeshFilter : Component { public Mesh mesh; }
     public class Renderer : Component
     {
         public bool enabled = true;
@@ -105,7 +95,7 @@ namespace UnityEngine
     }
     public class MeshRenderer : Renderer { }
     public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
-    public class Camera : Behaviour { public float orthographicSize = 5; }
+    public class Camera : Behaviour { }
     public class Canvas : Behaviour { public int sortingOrder; }
 
     public class ParticleSystem : Component
@@ -153,14 +143,10 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         readonly Dictionary<string, string> events = new Dictionary<string, string>();
         readonly List<(string message, int frame)> pending = new List<(string, int)>();
-        public string state { get; private set; }
 
         public void AddEvent(string key, string message) { events[key] = message; }
-        public void Play(string stateName) { state = stateName; Fire(stateName); }
+        public void Play(string stateName) { Fire(stateName); }
         public void SetBool(string name, bool value) { parameters[name] = value; Fire(name + "=" + value.ToString().ToLower()); }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && (bool)v; }
-        public void SetTrigger(string name) { Fire(name); }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
 
         void Fire(string key)
         {
@@ -188,8 +174,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float pitch = 1, volume = 1;
-        public bool ignoreListenerPause, ignoreListenerVolume, loop;
+        public float pitch = 1;
+        public bool ignoreListenerPause, ignoreListenerVolume;
         public bool isPlaying { get; private set; }
         public int playCount { get; private set; }
         public void Play() { isPlaying = true; playCount++; }
@@ -199,7 +185,6 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static bool pause;
-        public static float volume = 1;
     }
     #endregion
 }

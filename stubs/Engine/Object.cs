@@ -38,14 +38,9 @@ namespace UnityEngine
         {
             return (T)Clone(original, g => { g.transform.position = position; g.transform.rotation = rotation; });
         }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Clone(original, g => g.transform.SetParent(parent, false));
-        }
 
         static Object Clone(Object original, Action<GameObject> place)
         {
-            if (original is Component c) return Clone(c.gameObject, place) is GameObject g ? g.GetComponent(c.GetType()) : null;
             var map = new Dictionary<Object, Object>();
             if (!(original is GameObject source))
             {
@@ -99,8 +94,6 @@ namespace UnityEngine
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
         public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public sealed class GameObject : Object
     {
@@ -177,7 +170,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value = null)
         {
             if (!activeInHierarchy) return;
             foreach (var component in components.ToArray())
@@ -226,11 +219,9 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [SerializeField] Vector3 m_LocalPosition;
         [SerializeField] Vector3 m_LocalScale = Vector3.one;
@@ -244,7 +235,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get { return m_LocalEulerAngles; } set { m_LocalEulerAngles = value; } }
         public Vector3 eulerAngles { get { return m_LocalEulerAngles; } set { m_LocalEulerAngles = value; } }
         public Quaternion rotation { get { return m_Rotation; } set { m_Rotation = value; } }
-        public Quaternion localRotation { get { return m_Rotation; } set { m_Rotation = value; } }
         public Vector3 lossyScale { get { return _parent == null ? m_LocalScale : Vector3.Scale(_parent.lossyScale, m_LocalScale); } }
         public Vector3 position
         {
@@ -265,16 +255,12 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public Transform Find(string name) { return children.FirstOrDefault(c => c.name == name); }
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { if (_parent != null) SetSiblingIndex(_parent.children.Count - 1); }
-        public void SetSiblingIndex(int index)
+        public void SetAsFirstSibling()
         {
             if (_parent == null) return;
             _parent.children.Remove(this);
-            _parent.children.Insert(Math.Min(index, _parent.children.Count), this);
+            _parent.children.Insert(0, this);
         }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public void SetParent(Transform parent, bool worldPositionStays = true)
         {

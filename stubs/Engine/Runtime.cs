@@ -15,24 +15,18 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeSinceLevelLoad { get; internal set; }
-        public static int frameCount { get { return Engine.frameCount; } }
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
-            unscaledTime += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
             timeSinceLevelLoad += deltaTime;
         }
-        internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = timeSinceLevelLoad = 0; timeScale = 1; }
+        internal static void Reset() { deltaTime = time = timeSinceLevelLoad = 0; timeScale = 1; }
     }
 
     public enum KeyCode
@@ -43,23 +37,19 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), tapped = new HashSet<KeyCode>();
 
         public static bool anyKeyDown { get { return down.Count > 0; } }
-        public static bool anyKey { get { return held.Count > 0; } }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
-        /// <summary>Host: the key goes down in the next frame; it stays held until Release.</summary>
+        /// <summary>Host: the key goes down in the next frame and stays held.</summary>
         public static void Press(KeyCode key) { down.Add(key); held.Add(key); }
-        /// <summary>Host: the key comes up in the next frame.</summary>
-        public static void Release(KeyCode key) { if (held.Remove(key)) up.Add(key); }
-        /// <summary>Host: presses and releases the key within the next frame.</summary>
-        public static void Tap(KeyCode key) { Press(key); Release(key); }
+        /// <summary>Host: presses the key for the next frame only.</summary>
+        public static void Tap(KeyCode key) { Press(key); tapped.Add(key); }
 
-        internal static void EndFrame() { down.Clear(); foreach (var key in up) held.Remove(key); up.Clear(); }
-        internal static void Reset() { down.Clear(); held.Clear(); up.Clear(); }
+        internal static void EndFrame() { down.Clear(); held.ExceptWith(tapped); tapped.Clear(); }
+        internal static void Reset() { down.Clear(); held.Clear(); tapped.Clear(); }
     }
 
     public enum RuntimePlatform { LinuxPlayer = 13, Android = 11, IPhonePlayer = 8 }
@@ -99,7 +89,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static bool fullScreen;
-        public static int width = 1280, height = 720;
     }
 
     public static class QualitySettings
@@ -128,12 +117,8 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) ? int.Parse(v) : defaultValue; }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
-        public static float GetFloat(string key, float defaultValue = 0) { return Values.TryGetValue(key, out var v) ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue; }
-        public static void SetFloat(string key, float value) { Values[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) ? v : defaultValue; }
         public static void SetString(string key, string value) { Values[key] = value; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
 
         public static void Save()
         {
@@ -244,7 +229,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
         public static void LogException(Exception exception)

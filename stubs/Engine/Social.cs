@@ -1,5 +1,5 @@
-// Stand-in for the engine's social platform API and analytics: a local user that authenticates on the next frame; scores,
-// progress, leaderboard requests and analytics events are recorded, not shown or sent.
+// Stand-in for the engine's social platform API and analytics: a local user that authenticates on the next frame;
+// scores, progress and leaderboard requests are recorded, not shown; analytics events are accepted, not sent.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -59,9 +59,8 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 {
     public class GameCenterPlatform : Local
     {
-        public static string shownLeaderboard;
         public static void ShowDefaultAchievementCompletionBanner(bool value) { }
-        public static void ShowLeaderboardUI(string leaderboardID, TimeScope timeScope) { shownLeaderboard = leaderboardID; }
+        public static void ShowLeaderboardUI(string leaderboardID, TimeScope timeScope) { }
     }
 }
 
@@ -69,7 +68,6 @@ namespace UnityEngine.Analytics
 {
     public static class Analytics
     {
-        public static readonly List<string> events = new List<string>();
-        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData = null) { events.Add(customEventName); }
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData = null) { }
     }
 }

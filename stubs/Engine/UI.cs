@@ -16,7 +16,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
     }
@@ -73,7 +72,7 @@ namespace UnityEngine.EventSystems
     }
 
     /// <summary>Calls its entries' callbacks for the pointer events they name.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         public class TriggerEvent : UnityEvent<BaseEventData> { }
         public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
@@ -82,11 +81,8 @@ namespace UnityEngine.EventSystems
         void Run(EventTriggerType id, BaseEventData data) { foreach (var e in triggers.Where(t => t.eventID == id).ToArray()) e.callback.Invoke(data); }
         public void OnPointerDown(PointerEventData data) { Run(EventTriggerType.PointerDown, data); }
         public void OnPointerUp(PointerEventData data) { Run(EventTriggerType.PointerUp, data); }
-        public void OnPointerEnter(PointerEventData data) { Run(EventTriggerType.PointerEnter, data); }
-        public void OnPointerExit(PointerEventData data) { Run(EventTriggerType.PointerExit, data); }
-        public void OnPointerClick(PointerEventData data) { Run(EventTriggerType.PointerClick, data); }
     }
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+    public enum EventTriggerType { PointerDown, PointerUp }
 }
 
 namespace UnityEngine.UI
