@@ -29,6 +29,8 @@ public class AdsTest : GameTest
         AdManager.Fetch("game-over");
         var states = new System.Collections.Generic.List<AdManager.State>();
         AdManager.Show("game-over", states.Add);
+        Assert.Empty(states);
+        Engine.Step();
         Assert.Equal(new[] { AdManager.State.Completed, AdManager.State.Hide }, states);
         Assert.True(Logged("ad.completed", "game-over"));
         Assert.Equal(4, Throttle());

@@ -28,6 +28,8 @@ public class AudioTest : GameTest
 
         AdManager.Fetch("free-gift");
         AdManager.Show("free-gift");
+        Assert.Equal("off", audio.audioMixer.activeSnapshot.name);
+        Engine.Step();
         Assert.Equal("on", audio.audioMixer.activeSnapshot.name);
     }
 

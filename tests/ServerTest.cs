@@ -131,7 +131,9 @@ public class ServerTest : GameTest
     {
         Boot();
         Engine.Reset();
-        Scenes.Register("http://127.0.0.1:9");
+        var stopped = new GameServer();
+        stopped.Stop();
+        Scenes.Register(stopped.url);
         var menu = Boot();
         Tap(menu.freeGiftButton, "FreeGift");
         Assert.Equal("3", Find<Text>("Jams", menu.dailyGift.transform).text);

@@ -46,13 +46,17 @@ namespace Heyzap
             Display("show", tag);
             HeyzapAds.NetworkCallback("show");
             Display("audio_starting", tag);
-            Display("audio_finished", tag);
-            if (typeof(T) == typeof(HZIncentivizedAd))
+            // The ad plays until the next frame.
+            UnityEngine.Engine.Later(() =>
             {
-                Display("incentivized_result_complete", tag);
-                HeyzapAds.NetworkCallback("incentivized_result_complete");
-            }
-            Display("hide", tag);
+                Display("audio_finished", tag);
+                if (typeof(T) == typeof(HZIncentivizedAd))
+                {
+                    Display("incentivized_result_complete", tag);
+                    HeyzapAds.NetworkCallback("incentivized_result_complete");
+                }
+                Display("hide", tag);
+            });
         }
 
         static void Display(string state, string tag)
