@@ -92,12 +92,13 @@ namespace UnityEngine
         internal static void Later(Action action) { later.Add(action); }
 
         internal static void Register(GameObject g) { objects.Add(g); building?.Add(g); }
-        internal static bool Live(GameObject g) { return building == null || !building.Contains(g.transform.root.gameObject) ? !g.isAsset : false; }
+        /// <summary>Whether the object takes messages: not an asset, and not still being built.</summary>
+        internal static bool Live(GameObject g) { return !g.isAsset && (building == null || !building.Contains(g.transform.root.gameObject)); }
 
         internal static IEnumerable<T> Find<T>()
         {
             foreach (var g in objects.ToArray())
-                if (!g.destroyed && !g.isAsset && g.activeInHierarchy && (building == null || !building.Contains(g)))
+                if (!g.destroyed && Live(g) && g.activeInHierarchy)
                     foreach (var c in g.components.OfType<T>()) yield return c;
         }
 
@@ -261,12 +262,11 @@ namespace UnityEngine
             return routine.handle;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
+        internal static void StopCoroutines(Behaviour owner)
         {
             foreach (var r in routines.Where(r => r.owner == owner)) r.handle.done = true;
             routines.RemoveAll(r => r.owner == owner);
         }
-        internal static void StopCoroutines(Behaviour b) { if (b is MonoBehaviour mb) StopCoroutines(mb); }
 
         static void Advance(Routine routine)
         {

@@ -243,16 +243,12 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient();
         public string text { get; private set; }
-        public byte[] bytes { get; private set; }
         public string error { get; private set; }
-        public bool isDone { get { return true; } }
-        public string url { get; private set; }
         public override bool keepWaiting { get { return false; } }
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
             if (postData != null) request.Content = new ByteArrayContent(postData);
             if (headers != null)
@@ -264,8 +260,7 @@ namespace UnityEngine
                 using (var stream = new MemoryStream())
                 {
                     response.Content.ReadAsStream().CopyTo(stream);
-                    bytes = stream.ToArray();
-                    text = Encoding.UTF8.GetString(bytes);
+                    text = Encoding.UTF8.GetString(stream.ToArray());
                     if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
             }
@@ -273,7 +268,6 @@ namespace UnityEngine
             {
                 error = e.Message;
                 text = "";
-                bytes = new byte[0];
             }
         }
         public void Dispose() { }

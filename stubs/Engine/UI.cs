@@ -58,8 +58,6 @@ namespace UnityEngine.EventSystems
         public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, e) => h.OnPointerUp((PointerEventData)e);
         public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, e) => h.OnPointerEnter((PointerEventData)e);
         public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, e) => h.OnPointerExit((PointerEventData)e);
-        public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, e) => h.OnBeginDrag((PointerEventData)e);
-        public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, e) => h.OnEndDrag((PointerEventData)e);
 
         /// <summary>Calls the handler on each active and enabled component of target; true when there was one.</summary>
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
@@ -143,7 +141,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Holds the content and its velocity; reports a moved content through onValueChanged after Update.</summary>
-    public class ScrollRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler
+    public class ScrollRect : MonoBehaviour
     {
         public class ScrollRectEvent : UnityEvent<Vector2> { }
         public RectTransform content;
@@ -155,7 +153,5 @@ namespace UnityEngine.UI
         {
             if (content && content.anchoredPosition != last) { last = content.anchoredPosition; onValueChanged.Invoke(last); }
         }
-        public void OnBeginDrag(PointerEventData eventData) { }
-        public void OnEndDrag(PointerEventData eventData) { }
     }
 }
