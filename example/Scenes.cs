@@ -23,6 +23,7 @@ public static class Scenes
         serverManagerPrefab.GetComponent<ServerManager>().serverUrl = serverUrl;
         rustyPrefab = Engine.Prefab(() => Vehicle("rusty", 0, new[] { 0, 1, 2, 3 }, new[] { 1, 1, 1, 1 }));
         oldjohnnyPrefab = Engine.Prefab(() => Vehicle("oldjohnny", 15000, new[] { 0, 1, 2, 4 }, new[] { 2, 2, 2, 2 }));
+        oldjohnnyPrefab.GetComponent<CarScript>().minFuelConsumptionRatio = 0.5f;
         Engine.RegisterScene("Loader", Loader);
         Engine.RegisterScene("Main", MainMenu);
         Engine.RegisterScene("GameUI", GameUI);
@@ -192,13 +193,13 @@ public static class Scenes
             script.lockIcon = Obj("lock", item);
             return script;
         })));
-        Click("Back", menu.carPanel.transform, () => menu.Navigate(menu.worldPanel));
+        Click("Back", menu.carPanel.transform, () => menu.Navigate(menu.worldPanel)).gameObject.AddComponent<KeyboardButtonScript>().keys = new[] { KeyCode.Escape };
 
         menu.upgradePanel = Obj("UpgradePanel", canvas, false);
         menu.vehiclePreviewImage = Add<Image>("Preview", menu.upgradePanel.transform);
         menu.upgradeSliders = new Slider[0];
         Click("Start", menu.upgradePanel.transform, menu.StartGame);
-        Click("Back", menu.upgradePanel.transform, () => menu.Navigate(menu.carPanel));
+        Click("Back", menu.upgradePanel.transform, () => menu.Navigate(menu.carPanel)).gameObject.AddComponent<KeyboardButtonScript>().keys = new[] { KeyCode.Escape };
 
         var header = Obj("Header", canvas).transform;
         menu.jamsText = Label("Jams", header);
@@ -211,14 +212,11 @@ public static class Scenes
         menu.freeGiftAnimator = menu.freeGiftButton.gameObject.AddComponent<Animator>();
         menu.freeGiftPopUpTransform = Rect("FreeGiftPopUp", header, 300, 200, false);
         Click("FreeGiftInfo", header, menu.ShowFreeGiftPopUp);
-
-        var store = Add<StoreScript>("Store", canvas, false);
-        foreach (var product in new[] { "jams_small", "jams_medium", "jams_large", "premium" }) Click(product, store.transform, () => store.Buy(product));
-        Click("Close", store.transform, () => menu.Hide(store.gameObject)).gameObject.AddComponent<KeyboardButtonScript>().keys = new[] { KeyCode.Escape };
+        Click("Facebook", header, menu.OpenFacebook);
+        Click("Invite", header, menu.Invite);
 
         var converter = menu.converterScript = Add<ConverterScript>("Converter", canvas, false);
         converter.jamsText = Label("Jams", converter.transform);
-        converter.storeScript = store;
         Click("Convert", converter.transform, converter.Convert);
         Click("Close", converter.transform, () => menu.Hide(converter.gameObject)).gameObject.AddComponent<KeyboardButtonScript>().keys = new[] { KeyCode.Escape };
 
@@ -240,8 +238,14 @@ public static class Scenes
         overheated.temperatureGauge.indicators = Children(overheated.temperatureGauge.transform, 10, "Mark");
         overheated.watchAdButton = Click("WatchAd", overheated.transform, overheated.WatchAd);
         overheated.jamsText = Label("Jams", overheated.transform);
-        overheated.storeScript = store;
         Click("UseJams", overheated.transform, overheated.UseJams);
+        Click("Close", overheated.transform, () => menu.Hide(overheated.gameObject)).gameObject.AddComponent<KeyboardButtonScript>().keys = new[] { KeyCode.Escape };
+
+        // The store opens over the converter and the cool-down dialog, so it takes the keys first.
+        var store = Add<StoreScript>("Store", canvas, false);
+        foreach (var product in new[] { "jams_small", "jams_medium", "jams_large", "premium" }) Click(product, store.transform, () => store.Buy(product));
+        Click("Close", store.transform, () => menu.Hide(store.gameObject)).gameObject.AddComponent<KeyboardButtonScript>().keys = new[] { KeyCode.Escape };
+        converter.storeScript = overheated.storeScript = store;
 
         var gift = Add<FreeGiftScript>("FreeGiftPanel", canvas, false);
         menu.dailyGift = gift.gameObject;
@@ -267,7 +271,8 @@ public static class Scenes
             script.fullSprite = Blank(10, 10);
         }
 
-        Label("Version", settings.transform);
+        // The version line is also the hidden trigger of the mediation test suite.
+        Click("Version", settings.transform, menu.ShowMediationTestSuite);
         var settingsScript = settings.AddComponent<SettingsScript>();
         settingsScript.playerIdText = Label("PlayerId", settings.transform);
         settingsScript.versionText = settings.transform.Find("Version").GetComponent<Text>();

@@ -70,6 +70,8 @@ public class ScrollRectScript : MonoBehaviour, IBeginDragHandler, IEndDragHandle
                 break;
             }
         }
+        // The menu scrolls here whenever it shows the panel, so the caption is fresh after a purchase too.
+        OnScroll(scroll.content.anchoredPosition);
     }
 
     public void OnBeginDrag(PointerEventData data) {

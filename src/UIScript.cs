@@ -90,6 +90,8 @@ public class UIScript : MonoBehaviour {
 	}
 
 	public void Pause() {
+		// An ended ride stays ended: GiveUp from its pause would save it again.
+		if (ended) return;
 		levelManager.Pause();
 		pausePanel.SetActive(true);
 	}
@@ -104,7 +106,13 @@ public class UIScript : MonoBehaviour {
 		levelManager.GameOver();
 	}
 
+	/// <summary>
+	/// Leaving for the menu shows the interstitial fetched at the ride's end, when one is at hand.
+	/// </summary>
 	public void Menu() {
+		if (AdManager.IsAvailable("interstitial")) {
+			AdManager.Show("interstitial");
+		}
 		levelManager.Menu();
 	}
 
@@ -129,6 +137,7 @@ public class UIScript : MonoBehaviour {
 		gameOverCoinsText.text = coins.ToString();
 		gameOverAdButton.gameObject.SetActive(AdManager.IsAvailable("game-over"));
 		gameOverPanel.SetActive(true);
+		AdManager.Fetch("interstitial");
 	}
 
 	/// <summary>

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.SocialPlatforms.GameCenter;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class AdsTest : GameTest
 {
@@ -17,12 +18,20 @@ public class AdsTest : GameTest
     [Fact]
     public void InterstitialCountdownGameOverThrottleAndFetchAndShow()
     {
-        Boot();
+        var menu = Boot();
         for (int i = 0; i < 2; i++) AdManager.Fetch("interstitial");
         Assert.False(AdManager.IsAvailable("interstitial"));
-        AdManager.Fetch("interstitial");
+        // The next ride's end fetches it, and leaving the game-over panel for the menu shows it.
+        Tap(menu.worldPanel.transform, "Select");
+        Tap(menu.carPanel.transform, "Select");
+        Tap(menu.upgradePanel.transform, "Start");
+        Engine.Run(2);
+        var ui = Object.FindObjectOfType<UIScript>();
+        Tap(ui.transform, "Pause");
+        Tap(ui.pausePanel.transform, "GiveUp");
         Assert.True(AdManager.IsAvailable("interstitial"));
-        AdManager.Show("interstitial");
+        Tap(ui.gameOverPanel.transform, "Menu");
+        Assert.True(Logged("ad.show", "interstitial"));
         for (int i = 0; i < 2; i++) AdManager.Fetch("interstitial");
         Assert.False(AdManager.IsAvailable("interstitial"));
 

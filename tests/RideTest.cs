@@ -86,6 +86,8 @@ public class RideTest : GameTest
         Tap(ui.transform, "Pause");
         Tap(ui.pausePanel.transform, "GiveUp");
         Assert.Equal("YOU GAVE UP", ui.titleText.text);
+        Tap(ui.transform, "Pause");
+        Assert.False(ui.pausePanel.activeSelf);
         Tap(ui.gameOverPanel.transform, "WatchAd");
         Assert.Equal(2500 + 7500, GameManager.coins);
         Assert.False(ui.gameOverAdButton.gameObject.activeSelf);

@@ -47,6 +47,8 @@ namespace UnityEngine
         public static void Press(KeyCode key) { down.Add(key); held.Add(key); }
         /// <summary>Host: presses the key for the next frame only.</summary>
         public static void Tap(KeyCode key) { Press(key); tapped.Add(key); }
+        /// <summary>Host: releases a held key from the next frame on.</summary>
+        public static void Release(KeyCode key) { held.Remove(key); }
 
         internal static void EndFrame() { down.Clear(); held.ExceptWith(tapped); tapped.Clear(); }
         internal static void Reset() { down.Clear(); held.Clear(); tapped.Clear(); }

@@ -12,6 +12,8 @@ namespace Heyzap
     {
         static HashSet<string> fetched = new HashSet<string>();
         static Action<string, string> displayListener;
+        /// <summary>Set while the SDK fetches this format by itself: an ad is then at hand for every tag.</summary>
+        internal static bool automatic;
 
         public static void Fetch(string tag)
         {
@@ -21,13 +23,14 @@ namespace Heyzap
 
         public static bool IsAvailable(string tag)
         {
-            return fetched.Contains(tag);
+            return automatic || fetched.Contains(tag);
         }
 
         internal static void Reset()
         {
             fetched.Clear();
             displayListener = null;
+            automatic = false;
         }
 
         public static void SetDisplayListener(Action<string, string> listener)
@@ -38,7 +41,7 @@ namespace Heyzap
         public static void ShowWithOptions(HZShowOptions options)
         {
             string tag = options.Tag;
-            if (!fetched.Remove(tag))
+            if (!fetched.Remove(tag) && !automatic)
             {
                 Display("show_failed", tag);
                 return;

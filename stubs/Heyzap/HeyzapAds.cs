@@ -10,8 +10,10 @@ namespace Heyzap
         /// <summary>Set once the mediation test suite has been asked for.</summary>
         public static bool mediationTestSuiteShown;
 
+        /// <summary>Unless the options hold the flag that disables automatic fetching (1), interstitials are fetched by the SDK.</summary>
         public static void Start(string publisherId, int options)
         {
+            HZInterstitialAd.automatic = (options & 1) == 0;
         }
 
         /// <summary>Forgets the fetched ads and the listeners, as a quit does.</summary>
