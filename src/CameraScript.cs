@@ -7,8 +7,6 @@ using System;
 /// </summary>
 public class CameraScript : MonoBehaviour {
 
-	public Vector2 offset;
-
 	[NonSerialized]
 	public GameObject player;
 	[NonSerialized]
@@ -19,6 +17,6 @@ public class CameraScript : MonoBehaviour {
 	void LateUpdate() {
 		Vector3 position = player.transform.position;
 		float x = finished ? endPosition.x : position.x;
-		transform.position = new Vector3(x + offset.x, position.y + offset.y, transform.position.z);
+		transform.position = new Vector3(x, position.y, transform.position.z);
 	}
 }

@@ -29,12 +29,18 @@ public class ConverterStoreTest : GameTest
     }
 
     [Fact]
-    public void TooFewJamsOpenTheStoreThatCreditsOnlyAPaidPackAndCompletesTheWait()
+    public void TooFewJamsOpenTheStoreThatCreditsOnlyPaidPurchasesKeepsPremiumAndCompletesTheWait()
     {
         var menu = BuyMountains(0, -15);
         var store = menu.converterScript.storeScript;
         Assert.True(store.gameObject.activeSelf);
         Tap(store, "jams_small");
+        Assert.Equal(0, GameManager.jams);
+        Assert.True(store.gameObject.activeSelf);
+
+        UnityPurchasing.PayNextPurchase();
+        Tap(store, "premium");
+        Assert.True(GameManagerImpl.premium);
         Assert.Equal(0, GameManager.jams);
         Assert.True(store.gameObject.activeSelf);
 
@@ -45,17 +51,6 @@ public class ConverterStoreTest : GameTest
         Assert.False(store.gameObject.activeSelf);
         Assert.False(menu.converterScript.gameObject.activeSelf);
         Assert.True(menu.carPanel.activeSelf);
-    }
-
-    [Fact]
-    public void PremiumBoughtIsKeptAndLeavesTheJamsWaiting()
-    {
-        var store = BuyMountains(0, -15).converterScript.storeScript;
-        UnityPurchasing.PayNextPurchase();
-        Tap(store, "premium");
-        Assert.True(GameManagerImpl.premium);
-        Assert.Equal(0, GameManager.jams);
-        Assert.True(store.gameObject.activeSelf);
         Restart();
         Assert.True(GameManagerImpl.premium);
     }

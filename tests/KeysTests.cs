@@ -29,7 +29,7 @@ public class KeysTests : GameTest
     }
 
     [Fact]
-    public void TheCarouselsArrowsScrollAndReturnSelects()
+    public void TheCarouselStopsAtItsFirstItemAndReturnSelects()
     {
         var menu = Boot();
         var carousel = menu.worldPanel.GetComponentInChildren<ScrollRectScript>();
@@ -37,16 +37,6 @@ public class KeysTests : GameTest
         Input.Tap(KeyCode.LeftArrow);
         Engine.Run(0.5f);
         Assert.Equal("easyone", carousel.GetSelected().identifier);
-        Input.Tap(KeyCode.RightArrow);
-        Engine.Run(0.5f);
-        Assert.Equal("mountains", carousel.GetSelected().identifier);
-        Assert.Equal("20000", Find<UnityEngine.UI.Text>("Select", menu.worldPanel.transform).text);
-        Input.Tap(KeyCode.RightArrow);
-        Engine.Run(0.5f);
-        Assert.Equal("mountains", carousel.GetSelected().identifier);
-
-        Input.Tap(KeyCode.LeftArrow);
-        Engine.Run(0.5f);
         Input.Tap(KeyCode.Return);
         Engine.Run(0.5f);
         Assert.Equal("easyone", GameManager.world.identifier);

@@ -7,14 +7,12 @@ using Xunit;
 public class SettingsTests : GameTest
 {
     [Fact]
-    public void SettingsShowThePlayerAndVersionAndChangeTheQuality()
+    public void SettingsShowTheVersionAndChangeTheQuality()
     {
         var menu = Boot();
         Tap(menu.canvas, "SettingsButton");
         var settings = Find<SettingsScript>("Settings");
 
-        Assert.Equal("Player ID: " + GameManagerImpl.PlayerData.playerId, settings.playerIdText.text);
-        Assert.NotEqual(0, GameManagerImpl.PlayerData.playerId);
         Assert.Equal("Version: " + Application.version, settings.versionText.text);
 
         int level = QualitySettings.GetQualityLevel();

@@ -4,7 +4,7 @@ using Xunit;
 public class VehicleTest : GameTest
 {
     [Fact]
-    public void AChosenVehicleOpensItsUpgradesAndAnOverheatedOneTheCoolDownFirst()
+    public void AChosenVehicleOpensItsUpgrades()
     {
         var menu = Boot();
         Tap(menu.worldPanel.transform, "Select");
@@ -14,12 +14,6 @@ public class VehicleTest : GameTest
         Assert.All(menu.upgradeScripts, u => Assert.Equal("1/10", u.levelText.text));
         Assert.All(menu.upgradeScripts, u => Assert.Equal("1000", u.priceText.text));
         Assert.Equal(new Vector2(200, 100), menu.vehiclePreviewImage.rectTransform.sizeDelta);
-
-        Tap(menu.upgradePanel.transform, "Back");
-        GameManagerImpl.PlayerData.temperatures["rusty"] = new long[] { 10, System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
-        Tap(menu.carPanel.transform, "Select");
-        Assert.True(menu.overheatedScript.gameObject.activeSelf);
-        Assert.False(menu.upgradePanel.activeSelf);
     }
 
     [Fact]

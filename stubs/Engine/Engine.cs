@@ -58,8 +58,6 @@ namespace UnityEngine
             Time.Reset(); Input.Reset(); PlayerPrefs.Reload(); Resources.Clear(); Application.Reset();
             Social.Active = new SocialPlatforms.Local();
             Heyzap.HeyzapAds.Reset();
-            Physics2D.gravity = new Vector2(0, -9.81f);
-            AudioListener.pause = false;
             QualitySettings.SetQualityLevel(QualitySettings.names.Length - 1);
         }
 
@@ -173,11 +171,7 @@ namespace UnityEngine
             }
             else if (target is Component c && !(c is Transform))
             {
-                if (c is Behaviour b)
-                {
-                    if (b.onEnableCalled) { b.onEnableCalled = false; Call(b, "OnDisable"); }
-                    if (b.awoken) Call(b, "OnDestroy");
-                }
+                if (c is Behaviour b && b.onEnableCalled) { b.onEnableCalled = false; Call(b, "OnDisable"); }
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
             }
@@ -187,11 +181,7 @@ namespace UnityEngine
         static void DestroyTree(GameObject g)
         {
             foreach (var child in g.transform.children.ToArray()) DestroyTree(child.gameObject);
-            foreach (var c in g.components.ToArray())
-            {
-                if (c is Behaviour b && b.awoken) Call(b, "OnDestroy");
-                c.destroyed = true;
-            }
+            foreach (var c in g.components.ToArray()) c.destroyed = true;
             g.destroyed = true;
             objects.Remove(g);
             routines.RemoveAll(r => r.owner.gameObject == g);
@@ -220,15 +210,12 @@ namespace UnityEngine
         {
             MethodInfo method;
             var key = (target.GetType(), name);
-            lock (methods)
+            if (!methods.TryGetValue(key, out method))
             {
-                if (!methods.TryGetValue(key, out method))
-                {
-                    for (var t = target.GetType(); t != null && method == null; t = t.BaseType)
-                        method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                            .Where(m => m.Name == name && m.GetParameters().Length <= 1).OrderByDescending(m => m.GetParameters().Length).FirstOrDefault();
-                    methods[key] = method;
-                }
+                for (var t = target.GetType(); t != null && method == null; t = t.BaseType)
+                    method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(m => m.Name == name && m.GetParameters().Length <= 1).OrderByDescending(m => m.GetParameters().Length).FirstOrDefault();
+                methods[key] = method;
             }
             if (method == null) return false;
             var parameters = method.GetParameters();
@@ -294,7 +281,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _: return Time.time >= r.until;
                 case AsyncOperation op: return op.isDone;
-                case CustomYieldInstruction y: return !y.keepWaiting;
                 case Coroutine c: return c.done;
                 default: return true;
             }
@@ -330,7 +316,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1 : 0; } }
     }
 }
 

@@ -14,7 +14,7 @@ namespace UnityEngine
 
     public class PhysicsMaterial2D : Object
     {
-        public float friction = 0.4f, bounciness;
+        public float friction = 0.4f;
     }
 
     public class Rigidbody2D : Component
@@ -26,7 +26,6 @@ namespace UnityEngine
         public void AddForce(Vector2 force) { }
         public void AddTorque(float torque) { }
         public void Sleep() { sleeping = true; }
-        public void WakeUp() { sleeping = false; }
         public bool IsSleeping() { return sleeping; }
     }
 
@@ -40,16 +39,12 @@ namespace UnityEngine
         public bool IsTouchingLayers(int layerMask = ~0) { return (touchingLayers & layerMask) != 0; }
     }
     public class EdgeCollider2D : Collider2D { public Vector2[] points = new Vector2[0]; }
-    public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
+    public class BoxCollider2D : Collider2D { }
     public class CircleCollider2D : Collider2D { public float radius = 0.5f; }
-    public class PolygonCollider2D : Collider2D { public Vector2[] points = new Vector2[0]; }
+    public class PolygonCollider2D : Collider2D { }
     public class PlatformEffector2D : Behaviour { }
 
-    public class Collision2D
-    {
-        public Collider2D collider;
-        public GameObject gameObject { get { return collider ? collider.gameObject : null; } }
-    }
+    public class Collision2D { }
 
     [Serializable]
     public struct JointMotor2D { public float motorSpeed, maxMotorTorque; }
@@ -67,13 +62,12 @@ namespace UnityEngine
     }
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100;
         public Bounds bounds { get { return new Bounds(Vector3.zero, rect.size / pixelsPerUnit); } }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100)
         {
-            return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture ? texture.name : "" };
+            return new Sprite { rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture ? texture.name : "" };
         }
     }
 
@@ -94,7 +88,7 @@ namespace UnityEngine
         public Material[] materials = new Material[0];
     }
     public class MeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
+    public class SpriteRenderer : Renderer { }
     public class Camera : Behaviour { }
     public class Canvas : Behaviour { public int sortingOrder; }
 
@@ -173,13 +167,10 @@ namespace UnityEngine
     public class AudioClip : Object { }
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float pitch = 1;
         public bool ignoreListenerPause, ignoreListenerVolume;
-        public bool isPlaying { get; private set; }
         public int playCount { get; private set; }
-        public void Play() { isPlaying = true; playCount++; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { playCount++; }
         public void PlayOneShot(AudioClip clip) { playCount++; }
     }
     public class AudioListener : Behaviour

@@ -91,7 +91,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
         public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
     }
 
@@ -117,7 +116,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelf_; } internal set { activeSelf_ = value; } }
         public bool activeInHierarchy { get { return activeSelf_ && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
         internal bool isAsset { get { return transform.parent == null ? asset : transform.parent.gameObject.isAsset; } }
@@ -148,7 +146,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
-        public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -189,7 +186,6 @@ namespace UnityEngine
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
@@ -298,16 +294,13 @@ namespace UnityEngine
 
         internal static FieldInfo[] Fields(Type type)
         {
-            lock (cache)
-            {
-                if (cache.TryGetValue(type, out var fields)) return fields;
-                var list = new List<FieldInfo>();
-                for (var t = type; t != null && t != typeof(object); t = t.BaseType)
-                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType))
-                            list.Add(f);
-                return cache[type] = list.ToArray();
-            }
+            if (cache.TryGetValue(type, out var fields)) return fields;
+            var list = new List<FieldInfo>();
+            for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType))
+                        list.Add(f);
+            return cache[type] = list.ToArray();
         }
 
         internal static bool Serializable(Type t)
@@ -327,23 +320,13 @@ namespace UnityEngine
         {
             switch (value)
             {
-                case null: return null;
                 case Object o: return map.TryGetValue(o, out var mapped) ? mapped : o;
-                case string _: return value;
                 case Array a:
                     var array = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++) array.SetValue(Copy(a.GetValue(i), map), i);
                     return array;
-                case IList list:
-                    var copy = (IList)Activator.CreateInstance(value.GetType());
-                    foreach (var item in list) copy.Add(Copy(item, map));
-                    return copy;
             }
-            var type = value.GetType();
-            if (type.IsPrimitive || type.IsEnum || type.IsValueType) return value;
-            var clone = Activator.CreateInstance(type, true);
-            CopyFields(value, clone, map);
-            return clone;
+            return value;
         }
     }
 }

@@ -31,8 +31,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, JoystickButton0 = 330
+        Return = 13, Escape = 27, RightArrow = 275, LeftArrow = 276, JoystickButton0 = 330
     }
 
     public static class Input
@@ -52,8 +51,8 @@ namespace UnityEngine
         internal static void Reset() { down.Clear(); held.Clear(); tapped.Clear(); }
     }
 
-    public enum RuntimePlatform { LinuxPlayer = 13, Android = 11, IPhonePlayer = 8 }
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+    public enum RuntimePlatform { LinuxPlayer = 13, Android = 11 }
+    public enum ThreadPriority { Low = 0, Normal = 2 }
     public enum DeviceType { Unknown, Handheld, Console, Desktop }
 
     public static class Application
@@ -156,9 +155,9 @@ namespace UnityEngine
     /// <summary>JSON of the serialized fields, as the engine writes it; bad JSON throws ArgumentException.</summary>
     public static class JsonUtility
     {
-        public static string ToJson(object obj, bool prettyPrint = false)
+        public static string ToJson(object obj)
         {
-            return ToNode(obj)?.ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint }) ?? "";
+            return ToNode(obj)?.ToJsonString() ?? "";
         }
 
         public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }

@@ -1,5 +1,5 @@
 // Stand-in for the engine's social platform API and analytics: a local user that authenticates on the next frame;
-// scores, progress and leaderboard requests are recorded, not shown; analytics events are accepted, not sent.
+// scores and leaderboard requests are recorded, not shown; progress and analytics events are accepted, not sent.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -18,7 +18,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-    public enum TimeScope { Today, Week, AllTime }
+    public enum TimeScope { AllTime = 2 }
 
     public interface ILocalUser
     {
@@ -46,11 +46,10 @@ namespace UnityEngine.SocialPlatforms
     public class Local : ISocialPlatform
     {
         public readonly List<(string board, long score)> scores = new List<(string, long)>();
-        public readonly List<(string achievement, double progress)> progress = new List<(string, double)>();
         public int leaderboardsShown;
         public ILocalUser localUser { get; } = new LocalUser();
         public virtual void ReportScore(long score, string board, Action<bool> callback) { scores.Add((board, score)); callback?.Invoke(true); }
-        public virtual void ReportProgress(string achievementID, double progress, Action<bool> callback) { this.progress.Add((achievementID, progress)); callback?.Invoke(true); }
+        public virtual void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback?.Invoke(true); }
         public virtual void ShowLeaderboardUI() { leaderboardsShown++; }
     }
 }

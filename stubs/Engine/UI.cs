@@ -24,7 +24,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
     }
 }
@@ -87,7 +86,6 @@ namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
     {
-        public Color color = Color.white;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
@@ -128,17 +126,7 @@ namespace UnityEngine.UI
         public void OnPointerClick(PointerEventData eventData) { if (isActiveAndEnabled && interactable) isOn = !isOn; }
     }
 
-    public class Slider : Selectable
-    {
-        public float minValue, maxValue = 1;
-        public bool wholeNumbers;
-        [SerializeField] float m_Value;
-        public float value
-        {
-            get { return m_Value; }
-            set { m_Value = Mathf.Clamp(wholeNumbers ? Mathf.RoundToInt(value) : value, minValue, maxValue); }
-        }
-    }
+    public class Slider : Selectable { }
 
     /// <summary>Holds the content and its velocity; reports a moved content through onValueChanged after Update.</summary>
     public class ScrollRect : MonoBehaviour

@@ -5,11 +5,9 @@ using UnityEngine;
 
 namespace Facebook.Unity {
 
-	public delegate void InitDelegate();
-	public delegate void HideUnityDelegate(bool isUnityShown);
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET }
 
 	/// <summary>
 	/// The person at the device, set by the host or a test: who signs in (null id: the sign-in is
@@ -31,13 +29,10 @@ namespace Facebook.Unity {
 	}
 
 	public interface IResult {
-		string Error { get; }
-		bool Cancelled { get; }
 		IDictionary<string, object> ResultDictionary { get; }
 	}
 
 	public interface ILoginResult : IResult {
-		AccessToken AccessToken { get; }
 	}
 
 	public interface IAppRequestResult : IResult {
@@ -49,18 +44,12 @@ namespace Facebook.Unity {
 	}
 
 	class Result : ILoginResult, IAppRequestResult, IGraphResult {
-		public string Error { get; set; }
-		public bool Cancelled { get; set; }
 		public IDictionary<string, object> ResultDictionary { get; set; }
-		public AccessToken AccessToken { get; set; }
 		public IEnumerable<string> To { get; set; }
 		public Texture2D Texture { get; set; }
 	}
 
 	public static class FB {
-
-		/// <summary>Every app event logged, in order: name and value.</summary>
-		public static readonly List<KeyValuePair<string, float?>> appEvents = new List<KeyValuePair<string, float?>>();
 
 		public static bool IsInitialized { get; private set; }
 
@@ -68,36 +57,32 @@ namespace Facebook.Unity {
 			get { return AccessToken.CurrentAccessToken != null; }
 		}
 
-		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null) {
+		public static void Init() {
 			IsInitialized = true;
-			if (onInitComplete != null) onInitComplete();
 		}
 
-		public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null) {
-			appEvents.Add(new KeyValuePair<string, float?>(logEvent, valueToSum));
+		public static void LogAppEvent(string logEvent, float? valueToSum) {
 		}
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) {
 			if (FacebookUser.id != null) AccessToken.CurrentAccessToken = new AccessToken(FacebookUser.id);
-			if (callback != null) callback(new Result { Cancelled = FacebookUser.id == null, AccessToken = AccessToken.CurrentAccessToken });
+			if (callback != null) callback(new Result());
 		}
 
-		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null) {
-			if (callback != null) callback(new Result { Cancelled = FacebookUser.friends == null, To = FacebookUser.friends });
+		public static void AppRequest(string message, FacebookDelegate<IAppRequestResult> callback = null) {
+			if (callback != null) callback(new Result { To = FacebookUser.friends });
 		}
 
 		/// <summary>
 		/// Answers "me" (the signed-in user's id and first name) and any "ID/picture" (a blank picture).
 		/// </summary>
-		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null) {
+		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null) {
 			string path = query.Split('?')[0].Trim('/');
 			Result result = new Result();
 			if (path.EndsWith("/picture")) {
 				result.Texture = new Texture2D(50, 50);
 			} else if (path == "me" && IsLoggedIn) {
 				result.ResultDictionary = new Dictionary<string, object> { { "id", AccessToken.CurrentAccessToken.UserId }, { "first_name", FacebookUser.firstName } };
-			} else {
-				result.Error = "Unsupported query: " + query;
 			}
 			if (callback != null) callback(result);
 		}

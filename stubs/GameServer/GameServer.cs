@@ -33,9 +33,8 @@ public class GameServer {
 
 	public class Ride {
 		public string guid, world, vehicle;
-		public int[] upgradeLevels;
 		public string reason;
-		public int meters, coins, time;
+		public int meters, coins;
 	}
 
 	public class Property {

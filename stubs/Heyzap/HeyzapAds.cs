@@ -7,9 +7,6 @@ namespace Heyzap
     {
         static Action<string, string> networkCallbackListener;
 
-        /// <summary>Set once the mediation test suite has been asked for.</summary>
-        public static bool mediationTestSuiteShown;
-
         public static void Start(string publisherId, int options)
         {
         }
@@ -30,7 +27,6 @@ namespace Heyzap
 
         public static void ShowMediationTestSuite()
         {
-            mediationTestSuiteShown = true;
         }
 
         /// <summary>Reports a callback from the network that served the ad (this stand-in).</summary>
