@@ -7,9 +7,6 @@ namespace Heyzap
     {
         static Action<string, string> networkCallbackListener;
 
-        /// <summary>Set once the mediation test suite has been asked for.</summary>
-        public static bool mediationTestSuiteShown;
-
         /// <summary>Unless the options hold the flag that disables automatic fetching (1), interstitials are fetched by the SDK.</summary>
         public static void Start(string publisherId, int options)
         {
@@ -32,7 +29,6 @@ namespace Heyzap
 
         public static void ShowMediationTestSuite()
         {
-            mediationTestSuiteShown = true;
         }
 
         /// <summary>Reports a callback from the network that served the ad (this stand-in).</summary>
