@@ -493,7 +493,7 @@ public class GameManagerImpl : MonoBehaviour {
 
 	public void Save() {
 		BinaryFormatter binaryFormatter = new BinaryFormatter();
-		FileStream file = File.Create(dataFilePath);
+		using FileStream file = File.Create(dataFilePath);
 		binaryFormatter.Serialize(file, playerData);
 		file.Close();
 	}

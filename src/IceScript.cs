@@ -8,7 +8,7 @@ public class IceScript : MonoBehaviour {
     public float width = 2.1f;
 
     /// <summary>
-    /// Builds the visible mesh and assigns the collider's material at runtime from rect and width.
+    /// Builds the visible mesh and fits the collider and its material at runtime from rect and width.
     /// </summary>
     void Awake()
     {
@@ -52,6 +52,8 @@ public class IceScript : MonoBehaviour {
         BoxCollider2D collider = GetComponent<BoxCollider2D>();
         if (collider == null) collider = gameObject.AddComponent<BoxCollider2D>();
         collider.sharedMaterial = physicsMaterial;
+        collider.size = rect.size;
+        collider.offset = rect.center;
     }
 
     /// <summary>
@@ -73,5 +75,6 @@ public class IceScript : MonoBehaviour {
         mesh.RecalculateNormals();
         Gizmos.color = new Color(1, 1, 1, 0.5f);
         Gizmos.DrawMesh(mesh);
+        DestroyImmediate(mesh);
     }
 }

@@ -164,7 +164,7 @@ public sealed class RustyScript : CarScript {
 			float bodyVelMag = bodyVel.magnitude;
 			// Converts wheel angular velocity to a surface speed to compare with body speed;
 			// positive difference means wheelspin, which drives the dust amount.
-			float wheelVelMag = Mathf.Abs(rearWheelBody.angularVelocity) / (932.16f * rearWheelCollider.radius);
+			float wheelVelMag = Mathf.Abs(rearWheelBody.angularVelocity) * Mathf.Deg2Rad * rearWheelCollider.radius;
 			float overSLip = wheelVelMag - bodyVelMag;
 			if (overSLip > 0) {
 				ParticleSystem.MinMaxCurve emissionRate = rearParticlesEmission.rate;
@@ -202,6 +202,8 @@ public sealed class RustyScript : CarScript {
 		} else {
 			// Any input releases the parking brake.
 			park = false;
+			frontAxel.useMotor = true;
+			rearAxel.useMotor = true;
 			if (go)
 			{
 				frontAxel.motor = frontEngineForeward;	

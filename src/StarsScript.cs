@@ -47,7 +47,7 @@ public class StarsScript : MonoBehaviour {
     /// up to that star.
     /// </summary>
     public void OnPointerUp(StarScript star) {
-        if (entered) {
+        if (entered && !done) {
             parentPanel.Rate(rate);
             done = true;
         } else if (!done) {

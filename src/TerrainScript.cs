@@ -69,7 +69,7 @@ public class TerrainScript : MonoBehaviour {
 			// The edge collider is routed through a platform effector added next.
 			collider.usedByEffector = true;
 
-			gameObject.AddComponent<PlatformEffector2D>();
+			if (GetComponent<PlatformEffector2D>() == null) gameObject.AddComponent<PlatformEffector2D>();
 		}
 
 		// Four vertices per point (top back, top front, side band, bottom) plus three for the

@@ -26,6 +26,8 @@ public class LevelTest : GameTest
         mesh = Get<IceScript>().GetComponent<MeshFilter>().mesh;
         Assert.Equal(new Vector3(1, -1, -2.1f / 2), mesh.vertices[7]);
         Assert.Equal(new[] { 0, 2, 1, 1, 2, 3, 4, 6, 5, 5, 6, 7 }, mesh.triangles);
+        var ice = Get<IceScript>().GetComponent<BoxCollider2D>();
+        Assert.Equal((new Vector2(2, 1), new Vector2(0, -0.5f)), (ice.size, ice.offset));
 
         var crate = Get<SleepingObject>().gameObject;
         var body = crate.GetComponent<Rigidbody2D>();

@@ -71,6 +71,12 @@ public class RideTest : GameTest
         Tap(ui.pausePanel.transform, "Resume");
         Assert.True(!ui.pausePanel.activeSelf && Time.timeScale == 1);
         Input.Press(KeyCode.RightArrow);
+        Engine.Run(0.1f);
+        Input.Release(KeyCode.RightArrow);
+        Engine.Run(0.1f);
+        Input.Press(KeyCode.RightArrow);
+        Engine.Run(0.1f);
+        Assert.True(Find<HingeJoint2D>("axel_rear").useMotor);
         Engine.Run(20);
         Assert.False(ui.refuelAdButton.gameObject.activeSelf);
         Engine.Run(3);

@@ -39,7 +39,7 @@ namespace UnityEngine
         public bool IsTouchingLayers(int layerMask = ~0) { return (touchingLayers & layerMask) != 0; }
     }
     public class EdgeCollider2D : Collider2D { public Vector2[] points = new Vector2[0]; }
-    public class BoxCollider2D : Collider2D { }
+    public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one, offset; }
     public class CircleCollider2D : Collider2D { public float radius = 0.5f; }
     public class PolygonCollider2D : Collider2D { }
     public class PlatformEffector2D : Behaviour { }
