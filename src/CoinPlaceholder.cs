@@ -4,7 +4,7 @@ public class CoinPlaceholder : MonoBehaviour {
 
     public void Spawn(LevelManager manager, GameObject prefab, int value)
     {
-        GameObject coinObject = Instantiate(prefab) as GameObject;
+        GameObject coinObject = Instantiate(prefab);
         CoinScript coin = coinObject.GetComponent<CoinScript>();
         // Parented first, then the local position is zeroed, so the coin sits exactly on the
         // placeholder.

@@ -9,7 +9,6 @@ public class HeadCollisionScript : MonoBehaviour
     /// </summary>
     void OnCollisionEnter2D(Collision2D collision)
     {
-        CarScript Car = car.GetComponent<CarScript>();
-        Car.ReleaseCharacter();
+        car.GetComponent<CarScript>().ReleaseCharacter();
     }
 }

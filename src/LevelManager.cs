@@ -85,7 +85,7 @@ public class LevelManager : MonoBehaviour {
 			atPosition = startPosition;
 			upgradeLevels = GameManagerImpl.instance.upgradeLevels;
 		}
-		car = (GameObject) Instantiate(prefab, atPosition, Quaternion.identity);
+		car = Instantiate(prefab, atPosition, Quaternion.identity);
 		carScript = car.GetComponent<CarScript>();
 		carScript.SetUpgradeLevels(upgradeLevels[0], upgradeLevels[1], upgradeLevels[2], upgradeLevels[3]);
 		carScript.SetParticleColor(particleColor);
