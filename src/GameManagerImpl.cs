@@ -55,7 +55,7 @@ public class GameManagerImpl : MonoBehaviour {
 
 			// Settings must load before Load(), which reads starting jams and coins from them when
 			// no save exists.
-			settings = Resources.Load("GameSettings") as GameSettings;
+			settings = Resources.Load(GameSettings.file) as GameSettings;
 
 			Load();
 

@@ -27,7 +27,7 @@ public class GameSettings : ScriptableObject {
 	public int rewardGameOver = 7500;
 
 	public static int UpgradePriceIndex(int tier, int level) {
-		if (level < 2 || level > upgradeLevelCount || tier < 1 || tier > 4) {
+		if (level < 2 || level > upgradeLevelCount || tier < 1 || tier > upgradePriceTierCount) {
 			return -1;
 		} else {
 			return ((upgradeLevelCount - 1) * (tier - 1)) + (level - 2);

@@ -55,7 +55,7 @@ public class MenuScript : MonoBehaviour {
         if (GameManagerImpl.instance != null && GameManagerImpl.instance.playing) {
             // The world is only reselected when element 0 of the temperature is at least 10, the
             // same threshold SelectCar uses to open the overheated dialog.
-            if (GameManagerImpl.instance.GetTemperature()[0] >= 10) {
+            if (GameManagerImpl.instance.GetTemperature()[0] >= TemperatureGaugeScript.overheated) {
                 SelectWorld(GameManager.world, null, false);
             }
             SelectCar(GameManagerImpl.instance.car, null, false);
@@ -96,7 +96,6 @@ public class MenuScript : MonoBehaviour {
     }
 
     // Update is called once per frame
-    // each frame
     private void Update() {
         jamsText.text = GameManager.jams.ToString();
         coinsText.text = GameManager.coins.ToString();
@@ -240,7 +239,7 @@ public class MenuScript : MonoBehaviour {
             return false;
         };
 
-        if (GameManagerImpl.instance.GetTemperature(script.identifier)[0] >= 10) {
+        if (GameManagerImpl.instance.GetTemperature(script.identifier)[0] >= TemperatureGaugeScript.overheated) {
             overheatedScript.Open(script.identifier, (success) => {
                 if (success) {
                     // Cooling down also goes through UnlockVehicle, so a locked vehicle still

@@ -103,18 +103,18 @@ public class TerrainScript : MonoBehaviour {
 		uvs[position + 2] = new Vector2((lastPoint.x + 1.0f) * textureScale.x, 0);
 
 		// Index of the last segment triangle entry, so the end quads start right after it.
-		int eigthPosition = (points.Length - 1) * 3 * 6 - 1;
+		int lastSegmentIndex = (points.Length - 1) * 3 * 6 - 1;
 		// lastRow is the front-top vertex of the last point, the first of the three front vertices
 		// the end face joins.
 		int lastRow = position - rowCount + 1;
 		for (int i = 0; i < 2; i++) {
-			int startIndex = eigthPosition + 1 + i * 6;
+			int startIndex = lastSegmentIndex + 1 + i * 6;
 			triangles[startIndex] = lastRow + i;
 			triangles[startIndex + 1] = position + i;
 			triangles[startIndex + 2] = lastRow + i + 1;
 
 			triangles[startIndex + 3] = lastRow + i + 1;
-			triangles[startIndex + 4] = position + i;
+			triangles[startIndex + rowCount] = position + i;
 			triangles[startIndex + 5] = position + i + 1;
 		}
 
@@ -163,12 +163,12 @@ public class TerrainScript : MonoBehaviour {
 			int index = position * planeStepSize + i * 6;
 			int startIndex = position * rowCount + i;
 			triangles[index] = startIndex;
-			triangles[index + 1] = startIndex + 4;
+			triangles[index + 1] = startIndex + rowCount;
 			triangles[index + 2] = startIndex + 1;
 
 			triangles[index + 3] = startIndex + 1;
-			triangles[index + 4] = startIndex + 4;
-			triangles[index + 5] = startIndex + 4 + 1;
+			triangles[index + 4] = startIndex + rowCount;
+			triangles[index + 5] = startIndex + rowCount + 1;
 		}
 	}
 }
