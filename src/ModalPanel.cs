@@ -53,7 +53,7 @@ public class ModalPanel : MonoBehaviour {
         // Adjust the size to the normal mode
         popUpTransform.localScale = Vector3.one;
 
-        // add window tot put on
+        // Puts the content window on the pop-up
         if (contentTransform != null) {
 
             this.contentTransform = contentTransform;

@@ -165,15 +165,15 @@ public sealed class RustyScript : CarScript {
 			// Converts wheel angular velocity to a surface speed to compare with body speed;
 			// positive difference means wheelspin, which drives the dust amount.
 			float wheelVelMag = Mathf.Abs(rearWheelBody.angularVelocity) * Mathf.Deg2Rad * rearWheelCollider.radius;
-			float overSLip = wheelVelMag - bodyVelMag;
-			if (overSLip > 0) {
+			float overSlip = wheelVelMag - bodyVelMag;
+			if (overSlip > 0) {
 				ParticleSystem.MinMaxCurve emissionRate = rearParticlesEmission.rate;
-				float emissionBase = overSLip * 4;
+				float emissionBase = overSlip * 4;
 				emissionRate.constantMin = emissionBase;
 				emissionRate.constantMax = emissionBase;
 				rearParticlesEmission.rate = emissionRate;
 				rearParticlesEmission.enabled = true;
-				rearParticles.startSpeed = overSLip;
+				rearParticles.startSpeed = overSlip;
 			} else {
 				rearParticlesEmission.enabled = false;
 			}
