@@ -114,7 +114,7 @@ public class TerrainScript : MonoBehaviour {
 			triangles[startIndex + 2] = lastRow + i + 1;
 
 			triangles[startIndex + 3] = lastRow + i + 1;
-			triangles[startIndex + rowCount] = position + i;
+			triangles[startIndex + 4] = position + i;
 			triangles[startIndex + 5] = position + i + 1;
 		}
 
